@@ -411,7 +411,7 @@ namespace DordaRel.Motion
                 if (status.ALM == 0)
                 {
                     double CurrentPos = GetAxisPos(iCardNum, AxisNums[i]);
-                    if (Math.Abs(CurrentPos - XTarPos[i]) > 100)
+                    if (Math.Abs(CurrentPos - (i == 0 ? XTarPos : YTarPos)[XTarPos.Length - 1]) > 100)
                     {
                         int stopR = 0;
                         LTSMC.smc_get_stop_reason(iCardNum, 0, ref stopR);
