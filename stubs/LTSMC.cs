@@ -111,6 +111,15 @@ namespace DordaRel.Motion
             return 0;
         }
 
+        /// <summary>
+        /// 坐标系的插补轴（未用过的坐标系没有轴）
+        /// </summary>
+        static ushort[] CrdAxes(ushort CardNo, ushort Crd)
+        {
+            ushort[] axes;
+            return GetCard(CardNo).Crds.TryGetValue(Crd, out axes) ? axes : new ushort[0];
+        }
+
         static short Store(ushort CardNo, string name, ushort index, params double[] values)
         {
             GetCard(CardNo).Settings[name + "/" + index] = values;
@@ -403,12 +412,8 @@ namespace DordaRel.Motion
 
         public static short smc_stop_multicoor(ushort CardNo, ushort Crd, ushort stop_mode)
         {
-            ushort[] axes;
-            if (GetCard(CardNo).Crds.TryGetValue(Crd, out axes))
-            {
-                foreach (ushort axis in axes)
-                    smc_stop(CardNo, axis, stop_mode);
-            }
+            foreach (ushort axis in CrdAxes(CardNo, Crd))
+                smc_stop(CardNo, axis, stop_mode);
             return 0;
         }
 
@@ -417,14 +422,10 @@ namespace DordaRel.Motion
         /// </summary>
         public static short smc_check_done_multicoor(ushort CardNo, ushort Crd)
         {
-            ushort[] axes;
-            if (GetCard(CardNo).Crds.TryGetValue(Crd, out axes))
+            foreach (ushort axis in CrdAxes(CardNo, Crd))
             {
-                foreach (ushort axis in axes)
-                {
-                    if (smc_check_done(CardNo, axis) == 0)
-                        return 0;
-                }
+                if (smc_check_done(CardNo, axis) == 0)
+                    return 0;
             }
             return 1;
         }
