@@ -292,10 +292,12 @@ namespace DordaRel.Motion
         #region 单轴运动
 
         /// <summary>
-        /// 定长运动，立即到达（1 绝对，其他相对）
+        /// 定长运动，立即到达（1 绝对，其他相对）；轴号超出卡的轴数时返回错误码 1
         /// </summary>
         public static short smc_pmove_unit(ushort CardNo, ushort axis, double Dist, ushort posi_mode)
         {
+            if (axis >= TotalAxes)
+                return 1;
             Axis a = GetAxis(CardNo, axis);
             MoveTo(a, posi_mode == 1 ? Dist : a.Position + Dist);
             return 0;

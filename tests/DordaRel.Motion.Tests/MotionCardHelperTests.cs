@@ -42,6 +42,12 @@ namespace DordaRel.Motion.Tests
             Assert.Equal(0, MotionCardHelper.GetAxisPos(Card, 0));
             Assert.Equal(0, MotionCardHelper.GetEncoder(Card, 0));
             Assert.Equal(0, MotionCardHelper.IsServonEnable(Card, 0));
+
+            // 每个轴的回零速度曲线起始速度不大于最大速度
+            Assert.True(MotionCardHelper.GoZeroAxis(Card, 5, 1));
+            MotionParam para;
+            MotionCardHelper.GetAxisPara(Card, 5, out para);
+            Assert.True(para.MinVel <= para.MaxVel);
         }
 
         [Fact]
@@ -80,6 +86,8 @@ namespace DordaRel.Motion.Tests
             Assert.True(MotionCardHelper.GetAxisPos(Card, 1) > 3000 + 5000);
 
             Assert.Equal(-1, MotionCardHelper.MoveAxis(Card, 1, "Jump", 1, 3000, 0, para));
+            // 卡对运动指令返回的错误码交给调用者
+            Assert.NotEqual(0, MotionCardHelper.MoveAxis(Card, 8, "Point", 1, 3000, 0, para));
         }
 
         [Fact]
@@ -166,6 +174,14 @@ namespace DordaRel.Motion.Tests
             MotionCardHelper.SetOutput(Card, 6, 0);
             Assert.Equal(1, MotionCardHelper.GetFallingEdge(Card, 6));
             Assert.Equal(0, MotionCardHelper.GetFallingEdge(Card, 6));
+
+            // 每个位各记上一次的状态，轮询其他位不产生假沿
+            MotionCardHelper.SetOutput(Card, 10, 1);
+            MotionCardHelper.GetRisingEdge(Card, 10);
+            MotionCardHelper.GetRisingEdge(Card, 11);
+            Assert.Equal(0, MotionCardHelper.GetRisingEdge(Card, 10));
+            MotionCardHelper.GetFallingEdge(Card, 10);
+            Assert.Equal(0, MotionCardHelper.GetFallingEdge(Card, 11));
         }
 
         [Fact]

@@ -85,8 +85,8 @@ namespace DordaRel.Motion
             double acctime = 2000;
             if ((_iAxis == 0 && _iCardNum == 1) || _iAxis == 5)
             {
-                runSpeed = 50000;
-                acctime = 1000;
+                runSpeed = 1000;
+                acctime = 50000;
             }
             else if ((_iAxis == 0 && _iCardNum == 0) || _iAxis == 1)
             {
@@ -157,13 +157,13 @@ namespace DordaRel.Motion
             switch (_strMoveType)
             {
                 case "Point":
-                    LTSMC.smc_pmove_unit(iCardNum, iAxis, _iDistance, iPara);
+                    rlt = LTSMC.smc_pmove_unit(iCardNum, iAxis, _iDistance, iPara);
                     break;
                 case "Continue":
-                    LTSMC.smc_vmove(iCardNum, iAxis, iPara);
+                    rlt = LTSMC.smc_vmove(iCardNum, iAxis, iPara);
                     break;
                 case "Change":
-                    LTSMC.smc_change_speed(iCardNum, iAxis, _dlSpeed, 0.0);
+                    rlt = LTSMC.smc_change_speed(iCardNum, iAxis, _dlSpeed, 0.0);
                     break;
                 default:
                     rlt = -1;
@@ -614,8 +614,10 @@ namespace DordaRel.Motion
             ushort iCardNum = (ushort)_iCardNum;
             ushort iBitnumber = (ushort)_iBitNumber;
             Int16 iNowInbit = LTSMC.smc_read_inbit(iCardNum, iBitnumber);
-            Int32 RealRes = (_sOldInbitR == 0 && iNowInbit == 1) ? 1 : 0;
-            _sOldInbitR = LTSMC.smc_read_inbit(iCardNum, iBitnumber);
+            Int16 iOldInbit;
+            _sOldInbitR.TryGetValue(iCardNum << 16 | iBitnumber, out iOldInbit);
+            Int32 RealRes = (iOldInbit == 0 && iNowInbit == 1) ? 1 : 0;
+            _sOldInbitR[iCardNum << 16 | iBitnumber] = iNowInbit;
             return RealRes;
         }
 
@@ -630,8 +632,10 @@ namespace DordaRel.Motion
             ushort iCardNum = (ushort)_iCardNum;
             ushort iBitnumber = (ushort)_iBitNumber;
             Int16 iNowInbit = LTSMC.smc_read_inbit(iCardNum, iBitnumber);
-            Int32 RealRes = (_sOldInbitF == 1 && iNowInbit == 0) ? 1 : 0;
-            _sOldInbitF = LTSMC.smc_read_inbit(iCardNum, iBitnumber);
+            Int16 iOldInbit;
+            _sOldInbitF.TryGetValue(iCardNum << 16 | iBitnumber, out iOldInbit);
+            Int32 RealRes = (iOldInbit == 1 && iNowInbit == 0) ? 1 : 0;
+            _sOldInbitF[iCardNum << 16 | iBitnumber] = iNowInbit;
             return RealRes;
         }
 
@@ -891,13 +895,13 @@ namespace DordaRel.Motion
         }
         static Dictionary<ushort, uint> CardAndAxisNum = new Dictionary<ushort, uint>();
         /// <summary>
-        /// 用于记录输入信号上一次的状态,从而判断上升沿
+        /// 用于记录各输入信号(按卡号和位号)上一次的状态,从而判断上升沿
         /// </summary>
-        static Int16 _sOldInbitR = 0;
+        static System.Collections.Concurrent.ConcurrentDictionary<int, Int16> _sOldInbitR = new System.Collections.Concurrent.ConcurrentDictionary<int, Int16>();
         /// <summary>
-        /// 用于记录输入信号上一次的状态,从而判断下降沿
+        /// 用于记录各输入信号(按卡号和位号)上一次的状态,从而判断下降沿
         /// </summary>
-        static Int16 _sOldInbitF = 0;
+        static System.Collections.Concurrent.ConcurrentDictionary<int, Int16> _sOldInbitF = new System.Collections.Concurrent.ConcurrentDictionary<int, Int16>();
     }
 
     /// <summary>
