@@ -81,28 +81,28 @@ namespace DordaRel.Motion
             ushort iCardNum = (ushort)_iCardNum;
             ushort iAxis = (ushort)_iAxis;
 
-            double runSpeed = 1000;
-            double acctime = 2000;
+            double minVel = 1000;
+            double maxVel = 2000;
             if ((_iAxis == 0 && _iCardNum == 1) || _iAxis == 5)
             {
-                runSpeed = 1000;
-                acctime = 50000;
+                minVel = 1000;
+                maxVel = 50000;
             }
             else if ((_iAxis == 0 && _iCardNum == 0) || _iAxis == 1)
             {
-                runSpeed = 10000;
-                acctime = 40000;
+                minVel = 10000;
+                maxVel = 40000;
             }
             else
             {
-                runSpeed = 20000;
-                acctime = 30000;
+                minVel = 20000;
+                maxVel = 30000;
             }
 
 
             short rtn = -1;
 
-            rtn = LTSMC.smc_set_profile_unit(iCardNum, iAxis, runSpeed, acctime, 0.1, 0.1, 0.0);
+            rtn = LTSMC.smc_set_profile_unit(iCardNum, iAxis, minVel, maxVel, 0.1, 0.1, 0.0);
             if (rtn != 0)
                 return rtn;
 
@@ -197,7 +197,7 @@ namespace DordaRel.Motion
         /// <param name="mvel"></param>
         public static bool MoveContinueLineAxis(int ICardNum,ushort[] AxisNums,double[] TarPos,double mvel)
         {
-            int a;
+            int rlt;
             ushort iCardNum = (ushort)ICardNum;
 
             //目标移动的距离和移动的轴的个数相同
@@ -219,10 +219,10 @@ namespace DordaRel.Motion
             LTSMC.smc_conti_start_list(iCardNum, 0);
 
             //插补点为绝对位置
-            a = LTSMC.smc_conti_line_unit(iCardNum, 0, (ushort)AxisNums.Length, AxisNums, TarPos, 1, 1);
-            a = LTSMC.smc_conti_close_list(iCardNum, 0);
+            rlt = LTSMC.smc_conti_line_unit(iCardNum, 0, (ushort)AxisNums.Length, AxisNums, TarPos, 1, 1);
+            rlt = LTSMC.smc_conti_close_list(iCardNum, 0);
 
-            if(a!=0)
+            if(rlt!=0)
             {
                 return false;
             }
@@ -270,7 +270,7 @@ namespace DordaRel.Motion
         /// <param name="mvel"></param>
         public static bool MoveLineAxis(int ICardNum, ushort[] AxisNums, double[] TarPos, double mvel)
         {
-            int a;
+            int rlt;
             ushort iCardNum = (ushort)ICardNum;
 
             //目标移动的距离和移动的轴的个数相同
@@ -285,10 +285,10 @@ namespace DordaRel.Motion
             LTSMC.smc_set_vector_s_profile(iCardNum, 0, 0, 0.0);
 
 
-            a = LTSMC.smc_line_unit(iCardNum, 0, (ushort)AxisNums.Length, AxisNums, TarPos, 1);
+            rlt = LTSMC.smc_line_unit(iCardNum, 0, (ushort)AxisNums.Length, AxisNums, TarPos, 1);
 
 
-            if (a != 0)
+            if (rlt != 0)
             {
                 return false;
             }
@@ -346,7 +346,7 @@ namespace DordaRel.Motion
         /// <returns></returns>
         public static bool MoveLineAxisByMutilPos(int ICardNum, ushort[] AxisNums, double[] XTarPos, double[] YTarPos, double mvel)
         {
-            int a=-1;
+            int rlt=-1;
             ushort iCardNum = (ushort)ICardNum;
 
             //目标移动的距离和移动的轴的个数相同
@@ -366,9 +366,9 @@ namespace DordaRel.Motion
             {
                 LTSMC.smc_conti_line_unit(iCardNum, 0, 2, AxisNums, new double[] { XTarPos[i], YTarPos[i] }, 1, 1);
             }
-            a = LTSMC.smc_conti_close_list(iCardNum, 0);
+            rlt = LTSMC.smc_conti_close_list(iCardNum, 0);
 
-            if (a != 0)
+            if (rlt != 0)
             {
                 return false;
             }
@@ -393,14 +393,14 @@ namespace DordaRel.Motion
             //X轴Y轴停止收敛动态等待
             foreach (var axis in AxisNums)
             {
-                int rollCount = 10;
-                int laseEncoder = LTSMC.smc_get_encoder(iCardNum, axis);
-                while (rollCount > 5)
+                int encoderChange = 10;
+                int lastEncoder = LTSMC.smc_get_encoder(iCardNum, axis);
+                while (encoderChange > 5)
                 {
                     System.Threading.Thread.Sleep(20);
                     int itempEncoder = LTSMC.smc_get_encoder(iCardNum, axis);
-                    rollCount = Math.Abs(itempEncoder - laseEncoder);
-                    laseEncoder = itempEncoder;
+                    encoderChange = Math.Abs(itempEncoder - lastEncoder);
+                    lastEncoder = itempEncoder;
                 }
             }
            
@@ -438,7 +438,7 @@ namespace DordaRel.Motion
             int mode = 1;//type=0为相对坐标 type=1为绝 坐标
 
             double startv = 500;//开始速度
-            MotionParam cardPara = new MotionParam
+            MotionParam motionPara = new MotionParam
             {
                 MinVel = startv,
                 MaxVel = mvel,
@@ -448,8 +448,8 @@ namespace DordaRel.Motion
                 SPara = 0.01
             };
             SetServoEnable(CardNum, XAxis, 0);
-            int a = MoveAxisPoint(CardNum, XAxis, mode, Tarpos, cardPara);
-            if (a != 0)
+            int rlt = MoveAxisPoint(CardNum, XAxis, mode, Tarpos, motionPara);
+            if (rlt != 0)
             {
                 return false;
             }
@@ -466,14 +466,14 @@ namespace DordaRel.Motion
                 }
                 System.Threading.Thread.Sleep(5);
             }
-            int rollCount = 10;
-            int laseEncoder = LTSMC.smc_get_encoder((ushort)CardNum, (ushort)XAxis);
-            while (rollCount > 5)
+            int encoderChange = 10;
+            int lastEncoder = LTSMC.smc_get_encoder((ushort)CardNum, (ushort)XAxis);
+            while (encoderChange > 5)
             {
                 System.Threading.Thread.Sleep(20);
                 int itempEncoder = LTSMC.smc_get_encoder((ushort)CardNum, (ushort)XAxis);
-                rollCount = Math.Abs(itempEncoder - laseEncoder);
-                laseEncoder = itempEncoder;
+                encoderChange = Math.Abs(itempEncoder - lastEncoder);
+                lastEncoder = itempEncoder;
             }
             uStatus = CheckStatus(CardNum, XAxis);
             status = ParseMotionCardStatusInfo(uStatus);
