@@ -29,7 +29,7 @@ namespace DordaRel.Motion
         /// </summary>
         public void ThreadProc()
         {
-            //1. 对轴进行伺服使能操作。
+            //对轴进行伺服使能操作。
             if (MotionCardHelper.SetServoEnable(_CardNum, _Axis, 0) != 0)
                 return;
 

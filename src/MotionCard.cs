@@ -435,7 +435,7 @@ namespace DordaRel.Motion
         /// <returns></returns>
         public static bool MoveAxisByVel(int CardNum, int XAxis, double Tarpos, double mvel)
         {
-            int mode = 1;//type=0为相对坐标 type=1为绝 坐标
+            int mode = 1;//mode=0为相对坐标 mode=1为绝对坐标
 
             double startv = 500;//开始速度
             MotionParam motionPara = new MotionParam
